@@ -36,7 +36,7 @@ public static class Program
         switch (words.FirstOrDefault())
         {
             case "click" when words.Length == 2:
-                Engine.objects.FirstOrDefault(o => o.name == words[1] && o.activeSelf && o.GetComponent<Button>() != null)?.GetComponent<Button>().onClick();
+                Engine.objects.Where(o => o.name == words[1] && o.activeSelf).Select(o => o.GetComponent<Button>()).FirstOrDefault(b => b != null)?.onClick();
                 break;
             case "drag" when numbers.Length == 4:
                 Engine.drag = new[] { new Vector3(numbers[0], numbers[1], 0), new Vector3(numbers[2], numbers[3], 0) };
