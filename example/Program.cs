@@ -1,5 +1,4 @@
-// The start: the host's part that Unity's scenes and editor would do. It builds the scenes in code,
-// registers them with the stand-in's Engine and feeds the player's input from standard input.
+// The start: the host's part. It builds the scenes in code and feeds the player's input from stdin.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

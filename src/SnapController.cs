@@ -35,6 +35,9 @@ public class SnapController : MonoBehaviour
         {
             obj.dragEndedCallback = onDragEnded;
         }
+        // Spawning clones inactive copies, since these items may be destroyed.
+        draggableObjects = draggableObjects.ConvertAll(obj => Instantiate(obj.gameObject).GetComponent<Draggable>());
+        draggableObjects.ForEach(obj => obj.gameObject.SetActive(false));
 
         StartCoroutine(SpawnDraggableObjects());
     }
@@ -133,6 +136,7 @@ public class SnapController : MonoBehaviour
         int randomIndex = Random.Range(0, draggableObjects.Count);
 
         GameObject cloneObject = Instantiate(draggableObjects[randomIndex].gameObject);
+        cloneObject.SetActive(true);
 
         // Spawns off-screen on the right at a small random height, then scrolls left under its own
         // movement.
@@ -180,7 +184,7 @@ public class SnapController : MonoBehaviour
             hpObject[alive].SetActive(false);
             alive--;
         }
-        else
+        else if (alive == 0)
         {
             // At zero lives the last hit ends the game with alive at -1, which the end screen
             // reads as a loss.

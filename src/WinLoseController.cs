@@ -25,7 +25,7 @@ public class WinLoseController : MonoBehaviour
     {
         // Time running out with at least one life left counts as a win; only losing every life is
         // a loss.
-        if (alive < 1)
+        if (alive < 0)
         {
             winLoseText.text = "You Lose";
             loseAudio.Play();

@@ -29,6 +29,8 @@ namespace UnityEngine
         // A clone copies each component's fields; its components then belong to the clone.
         static GameObject Clone(GameObject original)
         {
+            if (!Engine.objects.Contains(original))
+                throw new InvalidOperationException("Destroyed: " + original.name);
             GameObject clone = new GameObject(original.name + "(Clone)") { tag = original.tag, activeSelf = original.activeSelf };
             clone.components.Clear();
             foreach (Component component in original.components)

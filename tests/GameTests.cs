@@ -5,8 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Drives the example's scenes through Engine as the program does; the engine's state is static, so all
-// tests stay in this one class and run one at a time.
+// Drives the example's scenes as the program does; Engine is static, so the tests run one at a time.
 public class GameTests
 {
     public GameTests() => Program.Register();
@@ -34,7 +33,6 @@ public class GameTests
         return output.ToString();
     }
 
-    // Drags an item from its centre to a point.
     static void Drop(string item, float x, float y)
     {
         Vector3 at = Find(item).transform.position;
@@ -108,7 +106,7 @@ public class GameTests
     {
         Open("Game");
         Run("wait 1.6");
-        Draggable clone = Engine.objects.Single(o => o.name.EndsWith("(Clone)")).GetComponent<Draggable>();
+        Draggable clone = Engine.objects.Single(o => o.activeSelf && o.name.EndsWith("(Clone)")).GetComponent<Draggable>();
         Assert.InRange(clone.transform.position.y, -4.35f, -3.95f);
         Assert.InRange(clone.transform.position.x, 9.7f, 10f);
         Assert.Equal(6 - 2 * 1.62f, Find("Apple").transform.position.x, 3);
@@ -154,7 +152,7 @@ public class GameTests
         Drop("Apple", -3, 2);
         GameObject bottle = Find("Bottle");
         bottle.transform.position = new Vector3(-8.9f, -4.15f, 0);
-        Run("wait 0.1");
+        Run("wait 1.6");
         Assert.Equal(("5", false), (Text("Score"), Find("Heart4").activeSelf));
         Assert.DoesNotContain(bottle, Engine.objects);
     }
@@ -179,7 +177,7 @@ public class GameTests
     [Fact]
     public void EndScreenShowsTheScore_MusicFollows_PlayAgain()
     {
-        (WinLoseController.score, WinLoseController.alive) = (35, 1);
+        (WinLoseController.score, WinLoseController.alive) = (35, 0);
         Open("WinLose");
         Assert.Equal(("You Win", "Score : 35"), (Text("Result"), Text("Score")));
         Assert.True(Playing("WinSound") && !Playing("LoseSound"));
