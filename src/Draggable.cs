@@ -14,11 +14,11 @@ public class Draggable : MonoBehaviour
     /// <summary>
     /// Last position reached by scrolling; a drop rejected by IsValidPosition snaps back here.
     /// </summary>
-    private Vector3 posPosition;
+    private Vector3 lastPosition;
 
     void Start()
     {
-        posPosition = transform.position;
+        lastPosition = transform.position;
 
     }
 
@@ -27,7 +27,7 @@ public class Draggable : MonoBehaviour
         // Movement continues even while the item is being dragged, so the item drifts relative to
         // the pointer.
         transform.position += moveDirection * moveSpeed * Time.deltaTime;
-        posPosition = transform.position;
+        lastPosition = transform.position;
     }
 
 
@@ -71,7 +71,7 @@ public class Draggable : MonoBehaviour
         }
         else
         {
-            transform.position = posPosition;
+            transform.position = lastPosition;
         }
     }
 
